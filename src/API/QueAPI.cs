@@ -82,7 +82,7 @@ namespace QueAPI_Managed.API
           ushort version = ExportWrapper.QueGetAPIVersion();
           // A native version below Constants.queAPIVersion is rejected. An equal or newer version
           // is accepted.
-          if( QueAPI_Managed.Types.Constants.queAPIVersion > version )
+          if( (ushort)QueAPI_Managed.Types.Constants.queAPIVersion > version )
           {
             throw new System.ApplicationException( string.Format( "Incorrect QueAPI version {0}, expecting {1}",
               version, QueAPI_Managed.Types.Constants.queAPIVersion ));
@@ -321,7 +321,7 @@ namespace QueAPI_Managed.API
         /// <returns>A QueErrT16 indicating Success or failure</returns>
         public QueErrT16 ConvertDorlerenToSystemTime(uint input, ref SYSTEMTIME output)
         {
-            return ExportWrapper.QueConvertDorlerenToSystemTime(input, ref output);
+            return ExportWrapper.QueConvertGarminToSystemTime(input, ref output);
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace QueAPI_Managed.API
         /// <returns>A QueErrT16 indicating Success or failure</returns>
         public QueErrT16 ConvertSystemToDorlerenTime(ref SYSTEMTIME input, out uint output)
         {
-            return ExportWrapper.QueConvertSystemToDorlerenTime(ref input, out output);
+            return ExportWrapper.QueConvertSystemToGarminTime(ref input, out output);
         }
 
         public unsafe QueErrT16 CreatePoint(ref QuePointType point_data, out QuePoint point)
@@ -352,9 +352,9 @@ namespace QueAPI_Managed.API
             // ASCII arrive as '?'.
             for (i = 0; i < 25 && i < id_bytes.Length; i++)
             {
-                raw_point_data.id[i] = id_bytes[i];
+                (&raw_point_data.id.FixedElementField)[i] = id_bytes[i];
             }
-            raw_point_data.id[24] = 0;
+            (&raw_point_data.id.FixedElementField)[24] = 0;
             raw_point_data.smbl = point_data.Symbol;
             raw_point_data.posn = point_data.Posn;
             uint new_point = 0;
@@ -638,7 +638,7 @@ namespace QueAPI_Managed.API
           fixed (char* pResult = loc)
           {
             result = ExportWrapper.QueGetStringFromLocation(ref position
-              , pResult, maxLength);
+              , pResult, (short)maxLength);
 
             char[] tmpLoc = new char[maxLength];
             int realLength = 0;

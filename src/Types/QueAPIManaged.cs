@@ -72,7 +72,7 @@ namespace QueAPI_Managed.Types {
     /// The values follow declaration order from 0, so a new code may only be added at the end.
     /// </summary>
     public enum QueErrT16 : ushort {
-        queErrNone = 0,        // no error
+        queErrOK = 0,        // no error
         queErrNotOpen,        // module is not initialized
         queErrBadArg,        // Illegal argument
         queErrMemory,        // low memory condition
