@@ -24,11 +24,52 @@ enum {
 };
 
 enum { queAppMenu = 8, queAppLaunchBackground, queAppCloseBackground, queAppCloseBackgroundDelay };
+enum { queModeChange = 4, queNavigationEvent = 8 };
+enum { gpsModeOff, gpsModeNormal, gpsModeCount = 5 };
+enum { gpsFixUnusable = 0, gpsFix3D = 3 };
+enum { satEph = 1 };
 
 typedef void (*QueNotificationCallback)(uint8_t notification);
 
 #define QUE_API_VERSION 0x00A5
 #define MAX_SATS 12
+#define EPH_SATS 24
+#define INVALID_SVID 255
+#define LEAP_SECONDS 18
+#define PI 3.14159265358979323846
+#define DEG (PI / 180.0)
+#define EARTH_RADIUS 6371000.0
+#define ORBIT_RADIUS 26560000.0
+#define L1_WAVELENGTH 0.190294
+#define UNIX_1990 631152000.0 /* 1 January 1990 00:00 UTC in Unix seconds */
+#define UNIX_GPS_EPOCH 315964800.0 /* 6 January 1980 00:00 UTC in Unix seconds */
+#define SECONDS_PER_WEEK 604800.0
+
+/* The records ExportWrapper passes, in the layout .NET gives them. */
+typedef struct { uint8_t mode, fix; int16_t filler2; float epe, eph, epv; } GPSStatusDataType;
+typedef struct { uint32_t seconds, fracSeconds; } GPSTimeDataType;
+typedef struct { int32_t lat, lon; float altMSL, altWGS84; } GPSPositionDataType;
+typedef struct { float east, north, up, track, speed; } GPSVelocityDataType;
+typedef struct { uint8_t svid, status; int16_t snr; float azimuth, elevation; } GPSSatDataType;
+typedef struct {
+    GPSStatusDataType status;
+    GPSPositionDataType position;
+    GPSVelocityDataType velocity;
+    GPSTimeDataType time;
+} GPSPVTDataType;
+typedef struct {
+    double pr;
+    uint32_t cycles;
+    uint16_t phse;
+    uint8_t svid, snr_dbhz, slp_dtct, valid; /* managed bools: one byte each */
+} GPSSatelliteInstRecordDataType;
+typedef struct { int32_t epoch; uint32_t wrd; uint8_t svid; } GPSSatelliteEphInstDataType;
+typedef struct {
+    double lat, lon, tow;
+    float alt, epe, eph, epv, msl, east, north, up;
+    uint32_t pelmefen_days;
+    uint16_t fix, leap_scnds;
+} GPSCarrierPhaseOutputPositionDataType;
 
 /* The world: what the receiver sees and what the map holds. */
 typedef struct { double lat, lon, alt, east, north, up, epe, eph, epv; } Fix;
@@ -49,6 +90,9 @@ static struct {
 
 /* The session. */
 static QueNotificationCallback session;
+static uint8_t gpsMode;
+
+#define REQUIRE_SESSION() do { if (!session) return queErrNotOpen; } while (0)
 
 static void show(const char *fmt, ...)
 {
@@ -154,6 +198,7 @@ EXPORT QueErrT16 QueAPIOpen(QueNotificationCallback callback)
         return queErrBadArg;
     readWorld();
     session = callback;
+    gpsMode = gpsModeNormal;
     return queErrOK;
 }
 
@@ -168,4 +213,199 @@ EXPORT QueErrT16 QueAPIClose(QueNotificationCallback callback)
 EXPORT uint16_t QueGetAPIVersion(void)
 {
     return QUE_API_VERSION;
+}
+
+/* ---- The clock and the receiver ---- */
+
+/* Seconds since 1 January 1970 UTC, with their fraction. */
+static double now(void)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_REALTIME, &t);
+    return t.tv_sec + t.tv_nsec / 1e9;
+}
+
+/* The GPS week number now; *tow gets the seconds into it, in GPS time (UTC plus the leap seconds). */
+static uint16_t gpsWeek(double *tow)
+{
+    double gps = now() - UNIX_GPS_EPOCH + LEAP_SECONDS;
+    double week = floor(gps / SECONDS_PER_WEEK);
+    *tow = gps - week * SECONDS_PER_WEEK;
+    return (uint16_t)week;
+}
+
+static int32_t semicircles(double degrees)
+{
+    return (int32_t)llround(degrees * 2147483648.0 / 180.0);
+}
+
+static int hasFix(void)
+{
+    return world.hasFix && gpsMode != gpsModeOff;
+}
+
+static double fixSpeed(void)
+{
+    return hasFix() ? hypot(world.fix.east, world.fix.north) : 0.0;
+}
+
+/* The direction of travel in radians clockwise from north, 0 to 2 pi. */
+static double fixTrack(void)
+{
+    double track = atan2(world.fix.east, world.fix.north);
+    return track < 0 ? track + 2 * PI : track;
+}
+
+EXPORT uint8_t GPSGetMaxSatellites(void)
+{
+    return MAX_SATS;
+}
+
+EXPORT QueErrT16 GPSGetPosition(GPSPositionDataType *position)
+{
+    REQUIRE_SESSION();
+    if (!hasFix())
+        return queErrNoData;
+    position->lat = semicircles(world.fix.lat);
+    position->lon = semicircles(world.fix.lon);
+    position->altMSL = position->altWGS84 = (float)world.fix.alt;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetVelocity(GPSVelocityDataType *velocity)
+{
+    REQUIRE_SESSION();
+    if (!hasFix())
+        return queErrNoData;
+    velocity->east = (float)world.fix.east;
+    velocity->north = (float)world.fix.north;
+    velocity->up = (float)world.fix.up;
+    velocity->track = (float)fixTrack();
+    velocity->speed = (float)fixSpeed();
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetStatus(GPSStatusDataType *status)
+{
+    REQUIRE_SESSION();
+    memset(status, 0, sizeof *status);
+    status->mode = gpsMode;
+    status->fix = gpsFixUnusable;
+    if (hasFix()) {
+        status->fix = gpsFix3D;
+        status->epe = (float)world.fix.epe;
+        status->eph = (float)world.fix.eph;
+        status->epv = (float)world.fix.epv;
+    }
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetTime(GPSTimeDataType *time)
+{
+    double since1990;
+    REQUIRE_SESSION();
+    since1990 = now() - UNIX_1990;
+    time->seconds = (uint32_t)since1990;
+    time->fracSeconds = (uint32_t)((since1990 - floor(since1990)) * 4294967296.0);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetPVT(GPSPVTDataType *pvt)
+{
+    QueErrT16 result = GPSGetPosition(&pvt->position);
+    if (result != queErrOK)
+        return result;
+    GPSGetVelocity(&pvt->velocity);
+    GPSGetStatus(&pvt->status);
+    return GPSGetTime(&pvt->time);
+}
+
+EXPORT QueErrT16 GPSGetSatellites(GPSSatDataType *sats)
+{
+    int i;
+    REQUIRE_SESSION();
+    memset(sats, 0, MAX_SATS * sizeof *sats);
+    for (i = 0; i < MAX_SATS; i++) {
+        sats[i].svid = INVALID_SVID;
+        if (i < world.satCount) {
+            sats[i].svid = (uint8_t)world.sats[i].svid;
+            sats[i].status = (uint8_t)world.sats[i].status;
+            sats[i].snr = (int16_t)world.sats[i].snr;
+            sats[i].azimuth = (float)world.sats[i].azimuth;
+            sats[i].elevation = (float)world.sats[i].elevation;
+        }
+    }
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSSetMode(uint8_t mode)
+{
+    REQUIRE_SESSION();
+    if (mode >= gpsModeCount)
+        return queErrBadArg;
+    gpsMode = mode;
+    session(queModeChange);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetCPOPositionData(GPSCarrierPhaseOutputPositionDataType *position)
+{
+    REQUIRE_SESSION();
+    if (!hasFix())
+        return queErrNoData;
+    position->lat = world.fix.lat * DEG;
+    position->lon = world.fix.lon * DEG;
+    gpsWeek(&position->tow);
+    position->alt = position->msl = (float)world.fix.alt;
+    position->epe = (float)world.fix.epe;
+    position->eph = (float)world.fix.eph;
+    position->epv = (float)world.fix.epv;
+    position->east = (float)world.fix.east;
+    position->north = (float)world.fix.north;
+    position->up = (float)world.fix.up;
+    position->pelmefen_days = (uint32_t)((now() - UNIX_1990) / 86400.0);
+    position->fix = gpsFix3D;
+    position->leap_scnds = LEAP_SECONDS;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetSatelliteInstRecordData(double *rcvr_tow, uint16_t *rcvr_wn,
+                                               GPSSatelliteInstRecordDataType *sats)
+{
+    int i;
+    REQUIRE_SESSION();
+    *rcvr_wn = gpsWeek(rcvr_tow);
+    memset(sats, 0, MAX_SATS * sizeof *sats);
+    for (i = 0; i < world.satCount; i++) {
+        /* The range from a receiver on the Earth's surface to a satellite at that elevation. */
+        double elevation = world.sats[i].elevation * DEG;
+        double along = EARTH_RADIUS * cos(elevation);
+        double range = sqrt(ORBIT_RADIUS * ORBIT_RADIUS - along * along) - EARTH_RADIUS * sin(elevation);
+        double cycles = floor(range / L1_WAVELENGTH);
+        sats[i].svid = (uint8_t)world.sats[i].svid;
+        sats[i].snr_dbhz = (uint8_t)(world.sats[i].snr / 100);
+        sats[i].pr = range;
+        sats[i].cycles = (uint32_t)cycles;
+        sats[i].phse = (uint16_t)((range / L1_WAVELENGTH - cycles) * 2048);
+        sats[i].valid = 1;
+    }
+    return queErrOK;
+}
+
+EXPORT QueErrT16 GPSGetSatelliteEphInstData(GPSSatelliteEphInstDataType *eph_inst, uint8_t *valid_sats)
+{
+    int i;
+    double tow;
+    REQUIRE_SESSION();
+    gpsWeek(&tow);
+    memset(eph_inst, 0, EPH_SATS * sizeof *eph_inst);
+    *valid_sats = 0;
+    for (i = 0; i < world.satCount; i++) {
+        if (world.sats[i].status & satEph) {
+            eph_inst[*valid_sats].svid = (uint8_t)world.sats[i].svid;
+            eph_inst[*valid_sats].epoch = (int32_t)tow;
+            (*valid_sats)++;
+        }
+    }
+    return queErrOK;
 }
