@@ -355,7 +355,7 @@ namespace QueAPI_Managed.Types {
         public byte isDay;
     };
 
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public unsafe struct QueRouteInfoType {
         public QueRouteStatusT8 routeStatus;
         public float distanceToTurn;

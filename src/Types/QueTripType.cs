@@ -49,7 +49,7 @@ namespace QueAPI_Managed.Types
         /// Size=18 reserves 18 bytes inline for the heading text; only the first char is reachable
         /// by name, and the rest must be read through the struct's memory.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, Size=18)]
+        [StructLayout(LayoutKind.Sequential, Size=18, CharSet=CharSet.Unicode)]
         public struct HeadingBuffer
         {
             public char FixedElementField;

@@ -68,6 +68,7 @@ namespace QueAPI_Managed.Types
         public string ID
         {
             get { return id; }
+            set { id = value; }
         }
         /// <summary>
         /// Point symbol. 
@@ -75,6 +76,7 @@ namespace QueAPI_Managed.Types
         public QueSymbolT16 Symbol
         {
             get { return smbl; }
+            set { smbl = value; }
         }
         /// <summary>
         /// Point position.
@@ -82,6 +84,7 @@ namespace QueAPI_Managed.Types
         public QuePositionDataType Posn
         {
             get { return posn; }
+            set { posn = value; }
         }
     }
 

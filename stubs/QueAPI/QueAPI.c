@@ -28,6 +28,11 @@ enum { queModeChange = 4, queNavigationEvent = 8 };
 enum { gpsModeOff, gpsModeNormal, gpsModeCount = 5 };
 enum { gpsFixUnusable = 0, gpsFix3D = 3 };
 enum { satEph = 1 };
+enum { queRouteStatusNone = 0, queRouteStatusActive = 1, queRouteStatusArrived = 3 };
+enum { queRouteSortNone = 0, queRouteSortAll = 1, queRouteSortIgnoreDest = 3, queRouteSortIgnoreStart = 5,
+       queRouteSortIgnoreStartAndDest = 7 };
+enum { queResetTrip = 1, queResetMaxSpeed = 2, queResetOdo = 4 };
+enum { queOverrideRouteTo = 0x00000001, queOverrideAllMask = 0xFFFFFFFF, queAccessDisabled = 3 };
 
 typedef void (*QueNotificationCallback)(uint8_t notification);
 
@@ -44,6 +49,12 @@ typedef void (*QueNotificationCallback)(uint8_t notification);
 #define UNIX_1990 631152000.0 /* 1 January 1990 00:00 UTC in Unix seconds */
 #define UNIX_GPS_EPOCH 315964800.0 /* 6 January 1980 00:00 UTC in Unix seconds */
 #define SECONDS_PER_WEEK 604800.0
+#define TIME_INVALID 0xFFFFFFFFu
+#define POINT_ID_LEN 25
+#define POINT_TAG0 'Q' /* the two-byte tag of a serialized point */
+#define POINT_TAG1 'P'
+#define ARRIVED_METRES 30.0
+#define MOVING_SPEED 0.5 /* m/s: slower counts as standing */
 
 /* The records ExportWrapper passes, in the layout .NET gives them. */
 typedef struct { uint8_t mode, fix; int16_t filler2; float epe, eph, epv; } GPSStatusDataType;
@@ -64,6 +75,19 @@ typedef struct {
     uint8_t svid, snr_dbhz, slp_dtct, valid; /* managed bools: one byte each */
 } GPSSatelliteInstRecordDataType;
 typedef struct { int32_t epoch; uint32_t wrd; uint8_t svid; } GPSSatelliteEphInstDataType;
+typedef struct { int32_t lat, lon; float altMSL; } QuePositionDataType;
+typedef struct { uint8_t id[POINT_ID_LEN]; uint16_t smbl; QuePositionDataType posn; } QuePointType;
+typedef struct {
+    uint8_t routeStatus;
+    float distanceToTurn, distanceToDest;
+    uint32_t timeOfTurn, timeOfArrival;
+    uint16_t destName[41];
+} QueRouteInfoType;
+typedef struct {
+    uint16_t heading[9];
+    float curSpeed, odo, trip, overallAvgSpeed, drivingAvgSpeed, maxSpeed;
+    uint32_t totalTime, stopTime, driveTime;
+} QueTripInfoType;
 typedef struct {
     double lat, lon, tow;
     float alt, epe, eph, epv, msl, east, north, up;
@@ -91,6 +115,28 @@ static struct {
 /* The session. */
 static QueNotificationCallback session;
 static uint8_t gpsMode;
+
+/* What the session holds; it goes when the session closes. */
+typedef struct { uint32_t handle; QuePointType record; } Point;
+static struct {
+    int pointCount;
+    Point *points;
+    int routeLength; /* 0: no route */
+    QuePointType *route;
+    double tripLast, driveTime, stopTime, totalTime, trip, odo, maxSpeed;
+    uint8_t promptType[2]; /* for queOverrideRouteTo and queOverrideAllMask */
+} held;
+static uint32_t lastHandle; /* never reset, so no handle is handed out twice */
+
+static double now(void);
+
+static void dropSession(void)
+{
+    free(held.points);
+    free(held.route);
+    memset(&held, 0, sizeof held);
+    held.tripLast = now();
+}
 
 #define REQUIRE_SESSION() do { if (!session) return queErrNotOpen; } while (0)
 
@@ -197,6 +243,7 @@ EXPORT QueErrT16 QueAPIOpen(QueNotificationCallback callback)
     if (!callback)
         return queErrBadArg;
     readWorld();
+    dropSession();
     session = callback;
     gpsMode = gpsModeNormal;
     return queErrOK;
@@ -207,6 +254,7 @@ EXPORT QueErrT16 QueAPIClose(QueNotificationCallback callback)
     if (!session || callback != session)
         return queErrNotOpen;
     session = NULL;
+    dropSession();
     return queErrOK;
 }
 
@@ -407,5 +455,365 @@ EXPORT QueErrT16 GPSGetSatelliteEphInstData(GPSSatelliteEphInstDataType *eph_ins
             (*valid_sats)++;
         }
     }
+    return queErrOK;
+}
+
+/* ---- Points ---- */
+
+static double degrees(int32_t semicircles)
+{
+    return semicircles * 180.0 / 2147483648.0;
+}
+
+/* Great-circle distance in metres. */
+static double distance(double lat1, double lon1, double lat2, double lon2)
+{
+    double a = pow(sin((lat2 - lat1) * DEG / 2), 2) +
+               cos(lat1 * DEG) * cos(lat2 * DEG) * pow(sin((lon2 - lon1) * DEG / 2), 2);
+    return 2 * EARTH_RADIUS * asin(sqrt(a));
+}
+
+static double pointDistance(const QuePositionDataType *a, const QuePositionDataType *b)
+{
+    return distance(degrees(a->lat), degrees(a->lon), degrees(b->lat), degrees(b->lon));
+}
+
+static double distanceFromFix(const QuePositionDataType *p)
+{
+    return distance(world.fix.lat, world.fix.lon, degrees(p->lat), degrees(p->lon));
+}
+
+static Point *findPoint(uint32_t handle)
+{
+    int i;
+    for (i = 0; i < held.pointCount; i++)
+        if (held.points[i].handle == handle)
+            return &held.points[i];
+    return NULL;
+}
+
+static uint32_t addPoint(const QuePointType *record)
+{
+    Point *p;
+    held.points = realloc(held.points, (held.pointCount + 1) * sizeof *held.points);
+    p = &held.points[held.pointCount++];
+    p->handle = ++lastHandle;
+    p->record = *record;
+    p->record.id[POINT_ID_LEN - 1] = '\0';
+    return p->handle;
+}
+
+EXPORT QueErrT16 QueCreatePoint(const QuePointType *point_data, uint32_t *point)
+{
+    REQUIRE_SESSION();
+    *point = addPoint(point_data);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueGetPointInfo(uint32_t point, QuePointType *point_data)
+{
+    Point *p;
+    REQUIRE_SESSION();
+    if (!(p = findPoint(point)))
+        return queErrBadArg;
+    *point_data = p->record;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueClosePoint(uint32_t point)
+{
+    Point *p;
+    REQUIRE_SESSION();
+    if (!(p = findPoint(point)))
+        return queErrBadArg;
+    *p = held.points[--held.pointCount];
+    return queErrOK;
+}
+
+EXPORT uint32_t QueSerializePoint(uint32_t point, void *point_data, uint32_t point_data_sz)
+{
+    Point *p = session ? findPoint(point) : NULL;
+    uint8_t *bytes = point_data;
+    uint32_t length = 2 + sizeof p->record;
+    if (!p || (bytes && point_data_sz < length))
+        return 0;
+    if (bytes) {
+        bytes[0] = POINT_TAG0;
+        bytes[1] = POINT_TAG1;
+        memcpy(bytes + 2, &p->record, sizeof p->record);
+    }
+    return length;
+}
+
+EXPORT QueErrT16 QueDeserializePoint(const void *point_data, uint32_t point_data_sz, uint32_t *point)
+{
+    const uint8_t *bytes = point_data;
+    QuePointType record;
+    REQUIRE_SESSION();
+    if (!bytes || point_data_sz != 2 + sizeof record || bytes[0] != POINT_TAG0 || bytes[1] != POINT_TAG1)
+        return queErrBadArg;
+    memcpy(&record, bytes + 2, sizeof record);
+    *point = addPoint(&record);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueSelectPointFromMap(void *parent, uint32_t orig, uint32_t *point)
+{
+    Point *p;
+    QuePointType spot;
+    (void)parent;
+    REQUIRE_SESSION();
+    if (!(p = findPoint(orig)))
+        return queErrBadArg;
+    spot = p->record;
+    show("the map opens at %.5f, %.5f and the user takes that spot", degrees(spot.posn.lat),
+         degrees(spot.posn.lon));
+    *point = addPoint(&spot);
+    return queErrOK;
+}
+
+static QueErrT16 showPoint(uint32_t point, const char *where)
+{
+    Point *p;
+    REQUIRE_SESSION();
+    if (!(p = findPoint(point)))
+        return queErrBadArg;
+    show("%s point %s at %.5f, %.5f", where, (const char *)p->record.id, degrees(p->record.posn.lat),
+         degrees(p->record.posn.lon));
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueViewPointOnMap(uint32_t point)
+{
+    return showPoint(point, "the map shows");
+}
+
+EXPORT QueErrT16 QueViewPointDetails(uint32_t point)
+{
+    return showPoint(point, "the details page shows");
+}
+
+/* ---- Routes ---- */
+
+/* Orders route[from..to) by nearest neighbour, starting at lat, lon. */
+static void nearestNeighbour(int from, int to, double lat, double lon)
+{
+    int i, j;
+    for (i = from; i < to; i++) {
+        int best = i;
+        QuePointType swap;
+        for (j = i + 1; j < to; j++)
+            if (distance(lat, lon, degrees(held.route[j].posn.lat), degrees(held.route[j].posn.lon)) <
+                distance(lat, lon, degrees(held.route[best].posn.lat), degrees(held.route[best].posn.lon)))
+                best = j;
+        swap = held.route[i];
+        held.route[i] = held.route[best];
+        held.route[best] = swap;
+        lat = degrees(held.route[i].posn.lat);
+        lon = degrees(held.route[i].posn.lon);
+    }
+}
+
+EXPORT QueErrT16 QueRouteToVias(const uint32_t *points, uint32_t point_count, uint8_t sort_type)
+{
+    uint32_t i;
+    int from = 0, to = (int)point_count;
+    REQUIRE_SESSION();
+    if (point_count == 0 || (sort_type != queRouteSortNone && sort_type != queRouteSortAll &&
+                             sort_type != queRouteSortIgnoreDest && sort_type != queRouteSortIgnoreStart &&
+                             sort_type != queRouteSortIgnoreStartAndDest))
+        return queErrBadArg;
+    for (i = 0; i < point_count; i++)
+        if (!findPoint(points[i]))
+            return queErrBadArg;
+    free(held.route);
+    held.route = malloc(point_count * sizeof *held.route);
+    held.routeLength = (int)point_count;
+    for (i = 0; i < point_count; i++)
+        held.route[i] = findPoint(points[i])->record;
+    if (sort_type != queRouteSortNone) {
+        if ((sort_type & 4) && from < to)
+            from++; /* the first via stays first */
+        if ((sort_type & 2) && from < to)
+            to--; /* the last via stays last */
+        if (from == 0 && hasFix())
+            nearestNeighbour(from, to, world.fix.lat, world.fix.lon);
+        else
+            nearestNeighbour(from, to, degrees(held.route[0].posn.lat), degrees(held.route[0].posn.lon));
+    }
+    session(queNavigationEvent);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueRouteToPoint(uint32_t point)
+{
+    return QueRouteToVias(&point, 1, queRouteSortNone);
+}
+
+EXPORT QueErrT16 QueRouteIsActive(uint16_t *aIsActive)
+{
+    REQUIRE_SESSION();
+    *aIsActive = held.routeLength > 0;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueRouteStop(void)
+{
+    REQUIRE_SESSION();
+    free(held.route);
+    held.route = NULL;
+    held.routeLength = 0;
+    session(queNavigationEvent);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueRouteDetour(float aDistance)
+{
+    REQUIRE_SESSION();
+    if (!held.routeLength)
+        return queErrCmndUnavail;
+    if (!(aDistance > 0))
+        return queErrBadArg;
+    session(queNavigationEvent);
+    return queErrOK;
+}
+
+/* The time format: high 16 bits days since 1 January 1990, low 16 bits minutes since midnight, UTC. */
+static uint32_t queTime(double unixSeconds)
+{
+    double minutes = floor((unixSeconds - UNIX_1990) / 60);
+    uint32_t days = (uint32_t)(minutes / 1440);
+    return days << 16 | (uint32_t)(minutes - days * 1440.0);
+}
+
+static uint32_t arrivalTime(double metres)
+{
+    double speed = fixSpeed();
+    return speed < MOVING_SPEED ? TIME_INVALID : queTime(now() + metres / speed);
+}
+
+/* The distance from the fix to the next via, and along the remaining vias to the destination. */
+static void routeDistances(double *toTurn, double *toDest)
+{
+    int i;
+    *toTurn = *toDest = distanceFromFix(&held.route[0].posn);
+    for (i = 1; i < held.routeLength; i++)
+        *toDest += pointDistance(&held.route[i - 1].posn, &held.route[i].posn);
+}
+
+EXPORT QueErrT16 QueGetRouteInformation(QueRouteInfoType *info)
+{
+    double toTurn, toDest;
+    int i;
+    const uint8_t *dest;
+    REQUIRE_SESSION();
+    memset(info, 0, sizeof *info);
+    info->routeStatus = queRouteStatusNone;
+    info->timeOfTurn = info->timeOfArrival = TIME_INVALID;
+    if (!held.routeLength)
+        return queErrOK;
+    if (!hasFix())
+        return queErrNoData;
+    routeDistances(&toTurn, &toDest);
+    dest = held.route[held.routeLength - 1].id;
+    info->routeStatus = distanceFromFix(&held.route[held.routeLength - 1].posn) <= ARRIVED_METRES
+                            ? queRouteStatusArrived : queRouteStatusActive;
+    info->distanceToTurn = (float)toTurn;
+    info->distanceToDest = (float)toDest;
+    info->timeOfTurn = arrivalTime(toTurn);
+    info->timeOfArrival = arrivalTime(toDest);
+    for (i = 0; i < 40 && dest[i]; i++)
+        info->destName[i] = dest[i];
+    return queErrOK;
+}
+
+/* The compass point of the fix's track: N, NE, E, SE, S, SW, W or NW. */
+static const char *compassPoint(void)
+{
+    static const char *points[] = { "N", "NE", "E", "SE", "S", "SW", "W", "NW" };
+    return points[(int)floor(fixTrack() / (PI / 4) + 0.5) % 8];
+}
+
+EXPORT QueErrT16 QueGetDrvRteStatusString(char *aString, uint16_t aStringLen)
+{
+    double toTurn, toDest;
+    REQUIRE_SESSION();
+    if (!hasFix())
+        return queErrNoData;
+    if (held.routeLength) {
+        routeDistances(&toTurn, &toDest);
+        snprintf(aString, aStringLen, "%.1f km to %s", toDest / 1000,
+                 (const char *)held.route[held.routeLength - 1].id);
+    } else {
+        snprintf(aString, aStringLen, "%.0f km/h %s", fixSpeed() * 3.6, compassPoint());
+    }
+    return queErrOK;
+}
+
+/* ---- Trip computer ---- */
+
+/* Adds the time since the last reading to the trip computer. */
+static void tripUpdate(void)
+{
+    double t = now(), elapsed = t - held.tripLast, speed = fixSpeed();
+    held.tripLast = t;
+    if (speed >= MOVING_SPEED) {
+        held.driveTime += elapsed;
+        held.trip += speed * elapsed;
+        held.odo += speed * elapsed;
+    } else {
+        held.stopTime += elapsed;
+    }
+    held.totalTime += elapsed;
+    if (speed > held.maxSpeed)
+        held.maxSpeed = speed;
+}
+
+EXPORT QueErrT16 QueGetTripInfo(QueTripInfoType *tripInfo)
+{
+    const char *heading;
+    int i;
+    REQUIRE_SESSION();
+    tripUpdate();
+    memset(tripInfo, 0, sizeof *tripInfo);
+    heading = hasFix() ? compassPoint() : "";
+    for (i = 0; heading[i]; i++)
+        tripInfo->heading[i] = (uint16_t)heading[i];
+    tripInfo->curSpeed = (float)fixSpeed();
+    tripInfo->odo = (float)held.odo;
+    tripInfo->trip = (float)held.trip;
+    tripInfo->maxSpeed = (float)held.maxSpeed;
+    tripInfo->overallAvgSpeed = held.totalTime > 0 ? (float)(held.trip / held.totalTime) : 0;
+    tripInfo->drivingAvgSpeed = held.driveTime > 0 ? (float)(held.trip / held.driveTime) : 0;
+    tripInfo->totalTime = (uint32_t)held.totalTime;
+    tripInfo->stopTime = (uint32_t)held.stopTime;
+    tripInfo->driveTime = (uint32_t)held.driveTime;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueResetTripComputer(uint8_t resetType)
+{
+    REQUIRE_SESSION();
+    if (resetType == 0 || resetType > (queResetTrip | queResetMaxSpeed | queResetOdo))
+        return queErrBadArg;
+    tripUpdate();
+    if (resetType & queResetTrip)
+        held.trip = held.totalTime = held.stopTime = held.driveTime = 0;
+    if (resetType & queResetMaxSpeed)
+        held.maxSpeed = 0;
+    if (resetType & queResetOdo)
+        held.odo = 0;
+    return queErrOK;
+}
+
+/* ---- Configure ---- */
+
+EXPORT QueErrT16 QueSetOnlinePromptType(uint32_t overrideType, uint8_t promptType)
+{
+    REQUIRE_SESSION();
+    if ((overrideType != queOverrideRouteTo && overrideType != queOverrideAllMask) ||
+        promptType > queAccessDisabled)
+        return queErrBadArg;
+    held.promptType[overrideType == queOverrideAllMask] = promptType;
     return queErrOK;
 }

@@ -12,19 +12,14 @@ namespace QueAPI_Managed.Tests
         const double Lat = 43.4643, Lon = -80.5204;
         static readonly DateTime Epoch1990 = new DateTime(1990, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
-        static int Semicircles(double degrees)
-        {
-            return (int)Math.Round(degrees * 2147483648.0 / 180.0);
-        }
-
         [Fact]
         public void FixReadingsAgreeWithTheWorld()
         {
             using (QueAPI que = Session.Open())
             {
                 Assert.Equal(QueErrT16.queErrOK, que.GPSGetPosition(out GPSPositionDataType position));
-                Assert.Equal(Semicircles(Lat), position.lat);
-                Assert.Equal(Semicircles(Lon), position.lon);
+                Assert.Equal(Session.Semicircles(Lat), position.lat);
+                Assert.Equal(Session.Semicircles(Lon), position.lon);
                 Assert.Equal(330f, position.altMSL);
 
                 Assert.Equal(QueErrT16.queErrOK, que.GPSGetVelocity(out GPSVelocityDataType velocity));

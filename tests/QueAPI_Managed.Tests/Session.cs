@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 using QueAPI_Managed.API;
 
@@ -14,6 +15,11 @@ namespace QueAPI_Managed.Tests
             QueAPI que = new QueAPI();
             que.Init();
             return que;
+        }
+
+        public static int Semicircles(double degrees)
+        {
+            return (int)Math.Round(degrees * 2147483648.0 / 180.0);
         }
     }
 }
