@@ -291,7 +291,7 @@ namespace QueAPI_Managed.Types {
     /// <summary>
     /// Needs unsafe code because of the fixed buffers. Each char is two bytes in this layout.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
     public unsafe struct QueAddressType {
         /// <summary>
         /// Each buffer holds the string length plus one slot, so a 50-character field is 51 chars.

@@ -13,6 +13,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <wctype.h>
 
 #define EXPORT __attribute__((visibility("default")))
 
@@ -28,6 +29,7 @@ enum { queModeChange = 4, queNavigationEvent = 8 };
 enum { gpsModeOff, gpsModeNormal, gpsModeCount = 5 };
 enum { gpsFixUnusable = 0, gpsFix3D = 3 };
 enum { satEph = 1 };
+enum { SYM_HOUSE = 10 };
 enum { queRouteStatusNone = 0, queRouteStatusActive = 1, queRouteStatusArrived = 3 };
 enum { queRouteSortNone = 0, queRouteSortAll = 1, queRouteSortIgnoreDest = 3, queRouteSortIgnoreStart = 5,
        queRouteSortIgnoreStartAndDest = 7 };
@@ -51,6 +53,9 @@ typedef void (*QueNotificationCallback)(uint8_t notification);
 #define SECONDS_PER_WEEK 604800.0
 #define TIME_INVALID 0xFFFFFFFFu
 #define POINT_ID_LEN 25
+#define ADDR_LEN 51
+#define POSTAL_LEN 12
+#define INVALID_ALTITUDE 1e25f
 #define POINT_TAG0 'Q' /* the two-byte tag of a serialized point */
 #define POINT_TAG1 'P'
 #define ARRIVED_METRES 30.0
@@ -77,6 +82,10 @@ typedef struct {
 typedef struct { int32_t epoch; uint32_t wrd; uint8_t svid; } GPSSatelliteEphInstDataType;
 typedef struct { int32_t lat, lon; float altMSL; } QuePositionDataType;
 typedef struct { uint8_t id[POINT_ID_LEN]; uint16_t smbl; QuePositionDataType posn; } QuePointType;
+typedef struct {
+    uint16_t streetAddress[ADDR_LEN], city[ADDR_LEN], state[ADDR_LEN], country[ADDR_LEN], postalCode[POSTAL_LEN];
+} QueAddressType;
+typedef struct { const uint16_t *streetAddress, *city, *state, *country, *postalCode; } QueSelectAddressType;
 typedef struct {
     uint8_t routeStatus;
     float distanceToTurn, distanceToDest;
@@ -815,5 +824,203 @@ EXPORT QueErrT16 QueSetOnlinePromptType(uint32_t overrideType, uint8_t promptTyp
         promptType > queAccessDisabled)
         return queErrBadArg;
     held.promptType[overrideType == queOverrideAllMask] = promptType;
+    return queErrOK;
+}
+
+/* ---- Addresses and places ---- */
+
+/* UTF-8 to UTF-16 (the Basic Multilingual Plane), zero-terminated within size units. */
+static void widen(uint16_t *to, size_t size, const char *from)
+{
+    const unsigned char *s = (const unsigned char *)from;
+    size_t n = 0;
+    while (*s && n + 1 < size) {
+        if (*s < 0x80)
+            to[n++] = *s++;
+        else if ((*s & 0xE0) == 0xC0 && s[1])
+            to[n++] = (uint16_t)((s[0] & 0x1F) << 6 | (s[1] & 0x3F)), s += 2;
+        else if ((*s & 0xF0) == 0xE0 && s[1] && s[2])
+            to[n++] = (uint16_t)((s[0] & 0x0F) << 12 | (s[1] & 0x3F) << 6 | (s[2] & 0x3F)), s += 3;
+        else
+            to[n++] = '?', s++;
+    }
+    if (size)
+        to[n] = 0;
+}
+
+/* UTF-16 to UTF-8, zero-terminated within size bytes; a null string becomes "". */
+static void narrow(char *to, size_t size, const uint16_t *from)
+{
+    size_t n = 0;
+    for (; from && *from; from++) {
+        uint16_t c = *from;
+        size_t need = c < 0x80 ? 1 : c < 0x800 ? 2 : 3;
+        if (n + need >= size)
+            break;
+        if (need == 1)
+            to[n++] = (char)c;
+        else if (need == 2)
+            to[n++] = (char)(0xC0 | c >> 6), to[n++] = (char)(0x80 | (c & 0x3F));
+        else
+            to[n++] = (char)(0xE0 | c >> 12), to[n++] = (char)(0x80 | (c >> 6 & 0x3F)),
+            to[n++] = (char)(0x80 | (c & 0x3F));
+    }
+    to[n] = '\0';
+}
+
+/* Whether the caller's field begins the map's, ignoring case; an empty or null field matches all. */
+static int begins(const uint16_t *field, const char *mapField)
+{
+    uint16_t map[64];
+    int i;
+    widen(map, 64, mapField);
+    for (i = 0; field && field[i]; i++)
+        if (towlower(field[i]) != towlower(map[i]))
+            return 0;
+    return 1;
+}
+
+/* The map's entry nearest to the fix among those that match, or the first without a fix; -1: none. */
+static int nearest(int count, double (*lat)(int), double (*lon)(int), int (*matches)(int, const void *),
+                   const void *filter)
+{
+    int i, best = -1;
+    for (i = 0; i < count; i++)
+        if (matches(i, filter) &&
+            (best < 0 || (hasFix() && distance(world.fix.lat, world.fix.lon, lat(i), lon(i)) <
+                                          distance(world.fix.lat, world.fix.lon, lat(best), lon(best)))))
+            best = i;
+    return best;
+}
+
+static double addrLat(int i) { return world.addrs[i].lat; }
+static double addrLon(int i) { return world.addrs[i].lon; }
+static double poiLat(int i) { return world.pois[i].lat; }
+static double poiLon(int i) { return world.pois[i].lon; }
+static int matchesAll(int i, const void *filter) { (void)i; (void)filter; return 1; }
+
+static int addressMatches(int i, const void *filter)
+{
+    const QueSelectAddressType *f = filter;
+    const Addr *a = &world.addrs[i];
+    return begins(f->streetAddress, a->street) && begins(f->city, a->city) && begins(f->state, a->state) &&
+           begins(f->country, a->country) && begins(f->postalCode, a->postal);
+}
+
+static int findAddress(const QueSelectAddressType *filter)
+{
+    return nearest(world.addrCount, addrLat, addrLon, addressMatches, filter);
+}
+
+static uint32_t pointAt(const char *id, int symbol, double lat, double lon)
+{
+    QuePointType record;
+    memset(&record, 0, sizeof record);
+    strncpy((char *)record.id, id, POINT_ID_LEN - 1);
+    record.smbl = (uint16_t)symbol;
+    record.posn.lat = semicircles(lat);
+    record.posn.lon = semicircles(lon);
+    record.posn.altMSL = INVALID_ALTITUDE;
+    return addPoint(&record);
+}
+
+static uint32_t pointAtAddress(int i)
+{
+    return pointAt(world.addrs[i].street, SYM_HOUSE, world.addrs[i].lat, world.addrs[i].lon);
+}
+
+EXPORT QueErrT16 QueGetNearestAddress(QueAddressType *aAddress)
+{
+    QueSelectAddressType filter = { aAddress->streetAddress, aAddress->city, aAddress->state,
+                                    aAddress->country, aAddress->postalCode };
+    const Addr *a;
+    int i;
+    REQUIRE_SESSION();
+    if ((i = findAddress(&filter)) < 0)
+        return queErrNoData;
+    a = &world.addrs[i];
+    widen(aAddress->streetAddress, ADDR_LEN, a->street);
+    widen(aAddress->city, ADDR_LEN, a->city);
+    widen(aAddress->state, ADDR_LEN, a->state);
+    widen(aAddress->country, ADDR_LEN, a->country);
+    widen(aAddress->postalCode, POSTAL_LEN, a->postal);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueGetAddressString(char *aString, uint16_t aStringLen)
+{
+    const Addr *a;
+    int i;
+    REQUIRE_SESSION();
+    if (!hasFix() || (i = nearest(world.addrCount, addrLat, addrLon, matchesAll, NULL)) < 0)
+        return queErrNoData;
+    a = &world.addrs[i];
+    snprintf(aString, aStringLen, "%s, %s, %s %s, %s", a->street, a->city, a->state, a->postal, a->country);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueCreatePointFromAddress(const QueSelectAddressType *addr, uint32_t *point)
+{
+    int i;
+    REQUIRE_SESSION();
+    if ((i = findAddress(addr)) < 0)
+        return queErrNoData;
+    *point = pointAtAddress(i);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueSelectAddressFromFind(void *parent, const QueSelectAddressType *addrType, uint32_t *point)
+{
+    char street[160], city[160], state[160], country[160], postal[40];
+    int i;
+    (void)parent;
+    REQUIRE_SESSION();
+    narrow(street, sizeof street, addrType->streetAddress);
+    narrow(city, sizeof city, addrType->city);
+    narrow(state, sizeof state, addrType->state);
+    narrow(country, sizeof country, addrType->country);
+    narrow(postal, sizeof postal, addrType->postalCode);
+    show("the address dialog opens with street \"%s\", city \"%s\", state \"%s\", country \"%s\", postal code \"%s\"",
+         street, city, state, country, postal);
+    if ((i = findAddress(addrType)) < 0)
+        return queErrCancel;
+    show("the user picks %s, %s", world.addrs[i].street, world.addrs[i].city);
+    *point = pointAtAddress(i);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueSelectPointFromFind(void *parent, uint32_t *point)
+{
+    int i;
+    (void)parent;
+    REQUIRE_SESSION();
+    show("the place search opens");
+    if ((i = nearest(world.poiCount, poiLat, poiLon, matchesAll, NULL)) < 0)
+        return queErrCancel;
+    show("the user picks %s", world.pois[i].name);
+    *point = pointAt(world.pois[i].name, world.pois[i].symbol, world.pois[i].lat, world.pois[i].lon);
+    return queErrOK;
+}
+
+/* One coordinate as degrees, minutes and seconds to a tenth, with its hemisphere letter. */
+static int dms(char *to, size_t size, int32_t semicircle, char positive, char negative)
+{
+    double value = degrees(semicircle);
+    long tenths = lround(fabs(value) * 36000);
+    return snprintf(to, size, "%ld %ld %.1f%c", tenths / 36000, tenths % 36000 / 600, tenths % 600 / 10.0,
+                    value < 0 ? negative : positive);
+}
+
+EXPORT QueErrT16 QueGetStringFromLocation(const QuePositionDataType *aPosn, uint16_t *aString, int16_t aStringLen)
+{
+    char text[64];
+    int n;
+    REQUIRE_SESSION();
+    if (aStringLen <= 0)
+        return queErrBadArg;
+    n = dms(text, sizeof text, aPosn->lat, 'N', 'S');
+    text[n++] = ' ';
+    dms(text + n, sizeof text - n, aPosn->lon, 'E', 'W');
+    widen(aString, (size_t)aStringLen, text);
     return queErrOK;
 }
