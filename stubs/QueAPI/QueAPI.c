@@ -51,6 +51,11 @@ typedef void (*QueNotificationCallback)(uint8_t notification);
 #define UNIX_1990 631152000.0 /* 1 January 1990 00:00 UTC in Unix seconds */
 #define UNIX_GPS_EPOCH 315964800.0 /* 6 January 1980 00:00 UTC in Unix seconds */
 #define SECONDS_PER_WEEK 604800.0
+#define JD_1990 2447892.5 /* the Julian date of 1 January 1990 00:00 UTC */
+#define JD_2000 2451545.0 /* J2000.0 */
+#define SUN_HORIZON -0.833
+#define MOON_HORIZON 0.125
+#define SCAN_STEP 5 /* minutes between the positions a rise and set scan computes */
 #define TIME_INVALID 0xFFFFFFFFu
 #define POINT_ID_LEN 25
 #define ADDR_LEN 51
@@ -82,6 +87,10 @@ typedef struct {
 typedef struct { int32_t epoch; uint32_t wrd; uint8_t svid; } GPSSatelliteEphInstDataType;
 typedef struct { int32_t lat, lon; float altMSL; } QuePositionDataType;
 typedef struct { uint8_t id[POINT_ID_LEN]; uint16_t smbl; QuePositionDataType posn; } QuePointType;
+typedef struct {
+    uint16_t wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds;
+} SYSTEMTIME;
+typedef struct { uint32_t rise, set; uint8_t isDay; } QueRiseSetType;
 typedef struct {
     uint16_t streetAddress[ADDR_LEN], city[ADDR_LEN], state[ADDR_LEN], country[ADDR_LEN], postalCode[POSTAL_LEN];
 } QueAddressType;
@@ -1023,4 +1032,144 @@ EXPORT QueErrT16 QueGetStringFromLocation(const QuePositionDataType *aPosn, uint
     dms(text + n, sizeof text - n, aPosn->lon, 'E', 'W');
     widen(aString, (size_t)aStringLen, text);
     return queErrOK;
+}
+
+/* ---- Time conversions ---- */
+
+/* Days from 1 January 1990 to the given date of the Gregorian calendar. */
+static long daysFrom1990(long year, long month, long day)
+{
+    long y = month <= 2 ? year - 1 : year;
+    long era = (y >= 0 ? y : y - 399) / 400;
+    long yoe = y - era * 400;
+    long doy = (153 * (month > 2 ? month - 3 : month + 9) + 2) / 5 + day - 1;
+    long doe = yoe * 365 + yoe / 4 - yoe / 100 + doy;
+    return era * 146097 + doe - 719468 - 7305; /* 719468: 0000-03-01 to 1970; 7305: 1970 to 1990 */
+}
+
+static int daysInMonth(long year, long month)
+{
+    static const int days[] = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+    int leap = (year % 4 == 0 && year % 100 != 0) || year % 400 == 0;
+    return days[month - 1] + (month == 2 && leap);
+}
+
+EXPORT QueErrT16 QueConvertGarminToSystemTime(uint32_t input, SYSTEMTIME *output)
+{
+    long days = input >> 16, minutes = input & 0xFFFF, year = 1990, month = 1;
+    REQUIRE_SESSION();
+    if (input == TIME_INVALID || minutes > 1439)
+        return queErrBadArg;
+    while (days >= 365 + (daysInMonth(year, 2) == 29))
+        days -= 365 + (daysInMonth(year, 2) == 29), year++;
+    while (days >= daysInMonth(year, month))
+        days -= daysInMonth(year, month), month++;
+    memset(output, 0, sizeof *output);
+    output->wYear = (uint16_t)year;
+    output->wMonth = (uint16_t)month;
+    output->wDay = (uint16_t)(days + 1);
+    output->wDayOfWeek = (uint16_t)(((input >> 16) + 1) % 7); /* 1 January 1990 was a Monday */
+    output->wHour = (uint16_t)(minutes / 60);
+    output->wMinute = (uint16_t)(minutes % 60);
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueConvertSystemToGarminTime(const SYSTEMTIME *input, uint32_t *output)
+{
+    long days;
+    REQUIRE_SESSION();
+    if (input->wYear < 1990 || input->wMonth < 1 || input->wMonth > 12 || input->wDay < 1 ||
+        input->wDay > daysInMonth(input->wYear, input->wMonth) || input->wHour * 60 + input->wMinute > 1439)
+        return queErrBadArg;
+    days = daysFrom1990(input->wYear, input->wMonth, input->wDay);
+    if (days > 0xFFFF)
+        return queErrBadArg;
+    *output = (uint32_t)days << 16 | (uint32_t)(input->wHour * 60 + input->wMinute);
+    return queErrOK;
+}
+
+/* ---- Sun and moon rise and set ---- */
+
+/* A body's right ascension and declination, in radians, at a Julian date: low precision. */
+typedef void BodyPosition(double jd, double *ra, double *dec);
+
+static double obliquity(double jd)
+{
+    return (23.439 - 0.0000004 * (jd - JD_2000)) * DEG;
+}
+
+static void equatorial(double jd, double lambda, double beta, double *ra, double *dec)
+{
+    double e = obliquity(jd);
+    *ra = atan2(sin(lambda) * cos(e) - tan(beta) * sin(e), cos(lambda));
+    *dec = asin(sin(beta) * cos(e) + cos(beta) * sin(e) * sin(lambda));
+}
+
+static void sunPosition(double jd, double *ra, double *dec)
+{
+    double n = jd - JD_2000;
+    double g = (357.528 + 0.9856003 * n) * DEG;
+    double lambda = (280.460 + 0.9856474 * n + 1.915 * sin(g) + 0.020 * sin(2 * g)) * DEG;
+    equatorial(jd, lambda, 0, ra, dec);
+}
+
+static void moonPosition(double jd, double *ra, double *dec)
+{
+    double t = (jd - JD_2000) / 36525;
+#define S(a, b) sin(((a) + (b) * t) * DEG)
+    double lambda = 218.32 + 481267.881 * t + 6.29 * S(135.0, 477198.87) - 1.27 * S(259.3, -413335.36) +
+                    0.66 * S(235.7, 890534.22) + 0.21 * S(269.9, 954397.74) - 0.19 * S(357.5, 35999.05) -
+                    0.11 * S(186.5, 966404.03);
+    double beta = 5.13 * S(93.3, 483202.02) + 0.28 * S(228.2, 960400.89) - 0.28 * S(318.3, 6003.15) -
+                  0.17 * S(217.6, -407332.21);
+#undef S
+    equatorial(jd, lambda * DEG, beta * DEG, ra, dec);
+}
+
+/* The body's altitude in degrees at a Julian date, seen from lat, lon (degrees, east positive). */
+static double altitude(BodyPosition *body, double jd, double lat, double lon)
+{
+    double ra, dec, hourAngle;
+    body(jd, &ra, &dec);
+    hourAngle = (280.46061837 + 360.98564736629 * (jd - JD_2000) + lon) * DEG - ra;
+    return asin(sin(lat * DEG) * sin(dec) + cos(lat * DEG) * cos(dec) * cos(hourAngle)) / DEG;
+}
+
+/* Steps through the day of aDate, finding where the body crosses its horizon up (rise) and down (set). */
+static QueErrT16 riseSet(BodyPosition *body, double horizon, const QuePositionDataType *aPosition,
+                         const uint32_t *aDate, QueRiseSetType *aRiseSet)
+{
+    double lat = degrees(aPosition->lat), lon = degrees(aPosition->lon);
+    double day = JD_1990 + (*aDate >> 16), before, after;
+    int minute;
+    REQUIRE_SESSION();
+    if (*aDate == TIME_INVALID || (*aDate & 0xFFFF) > 1439)
+        return queErrBadArg;
+    aRiseSet->rise = aRiseSet->set = TIME_INVALID;
+    before = altitude(body, day, lat, lon) - horizon;
+    for (minute = SCAN_STEP; minute <= 1440; minute += SCAN_STEP, before = after) {
+        uint32_t *event;
+        double at;
+        after = altitude(body, day + minute / 1440.0, lat, lon) - horizon;
+        if ((before < 0) == (after < 0))
+            continue;
+        event = after >= 0 ? &aRiseSet->rise : &aRiseSet->set;
+        at = minute - SCAN_STEP + SCAN_STEP * before / (before - after);
+        if (*event == TIME_INVALID)
+            *event = queTime(UNIX_1990 + ((*aDate >> 16) * 1440.0 + floor(at + 0.5)) * 60);
+    }
+    aRiseSet->isDay = altitude(body, day + (*aDate & 0xFFFF) / 1440.0, lat, lon) > horizon;
+    return queErrOK;
+}
+
+EXPORT QueErrT16 QueGetSunRiseSet(const QuePositionDataType *aPosition, const uint32_t *aDate,
+                                  QueRiseSetType *aRiseSet)
+{
+    return riseSet(sunPosition, SUN_HORIZON, aPosition, aDate, aRiseSet);
+}
+
+EXPORT QueErrT16 QueGetMoonRiseSet(const QuePositionDataType *aPosition, const uint32_t *aDate,
+                                   QueRiseSetType *aRiseSet)
+{
+    return riseSet(moonPosition, MOON_HORIZON, aPosition, aDate, aRiseSet);
 }
