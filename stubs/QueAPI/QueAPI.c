@@ -7,6 +7,7 @@
  * one line on standard output.
  */
 #include <math.h>
+#include <pthread.h>
 #include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -145,15 +146,19 @@ static struct {
     uint8_t promptType[2]; /* for queOverrideRouteTo and queOverrideAllMask */
 } held;
 static uint32_t lastHandle; /* never reset, so no handle is handed out twice */
+/* Guards held.points: .NET closes points from its finalizer thread while the caller works on. */
+static pthread_mutex_t pointsLock = PTHREAD_MUTEX_INITIALIZER;
 
 static double now(void);
 
 static void dropSession(void)
 {
+    pthread_mutex_lock(&pointsLock);
     free(held.points);
     free(held.route);
     memset(&held, 0, sizeof held);
     held.tripLast = now();
+    pthread_mutex_unlock(&pointsLock);
 }
 
 #define REQUIRE_SESSION() do { if (!session) return queErrNotOpen; } while (0)
@@ -501,24 +506,37 @@ static double distanceFromFix(const QuePositionDataType *p)
     return distance(world.fix.lat, world.fix.lon, degrees(p->lat), degrees(p->lon));
 }
 
-static Point *findPoint(uint32_t handle)
+/* Copies the record of the session's point to *record, and, when close is set, closes the point.
+   Returns 0 for a handle the session does not hold. */
+static int getPoint(uint32_t handle, QuePointType *record, int close)
 {
-    int i;
-    for (i = 0; i < held.pointCount; i++)
-        if (held.points[i].handle == handle)
-            return &held.points[i];
-    return NULL;
+    int i, found = 0;
+    pthread_mutex_lock(&pointsLock);
+    for (i = 0; i < held.pointCount && !found; i++) {
+        if (held.points[i].handle == handle) {
+            found = 1;
+            if (record)
+                *record = held.points[i].record;
+            if (close)
+                held.points[i] = held.points[--held.pointCount];
+        }
+    }
+    pthread_mutex_unlock(&pointsLock);
+    return found;
 }
 
 static uint32_t addPoint(const QuePointType *record)
 {
     Point *p;
+    uint32_t handle;
+    pthread_mutex_lock(&pointsLock);
     held.points = realloc(held.points, (held.pointCount + 1) * sizeof *held.points);
     p = &held.points[held.pointCount++];
-    p->handle = ++lastHandle;
+    handle = p->handle = ++lastHandle;
     p->record = *record;
     p->record.id[POINT_ID_LEN - 1] = '\0';
-    return p->handle;
+    pthread_mutex_unlock(&pointsLock);
+    return handle;
 }
 
 EXPORT QueErrT16 QueCreatePoint(const QuePointType *point_data, uint32_t *point)
@@ -530,35 +548,27 @@ EXPORT QueErrT16 QueCreatePoint(const QuePointType *point_data, uint32_t *point)
 
 EXPORT QueErrT16 QueGetPointInfo(uint32_t point, QuePointType *point_data)
 {
-    Point *p;
     REQUIRE_SESSION();
-    if (!(p = findPoint(point)))
-        return queErrBadArg;
-    *point_data = p->record;
-    return queErrOK;
+    return getPoint(point, point_data, 0) ? queErrOK : queErrBadArg;
 }
 
 EXPORT QueErrT16 QueClosePoint(uint32_t point)
 {
-    Point *p;
     REQUIRE_SESSION();
-    if (!(p = findPoint(point)))
-        return queErrBadArg;
-    *p = held.points[--held.pointCount];
-    return queErrOK;
+    return getPoint(point, NULL, 1) ? queErrOK : queErrBadArg;
 }
 
 EXPORT uint32_t QueSerializePoint(uint32_t point, void *point_data, uint32_t point_data_sz)
 {
-    Point *p = session ? findPoint(point) : NULL;
+    QuePointType record;
     uint8_t *bytes = point_data;
-    uint32_t length = 2 + sizeof p->record;
-    if (!p || (bytes && point_data_sz < length))
+    uint32_t length = 2 + sizeof record;
+    if (!session || !getPoint(point, &record, 0) || (bytes && point_data_sz < length))
         return 0;
     if (bytes) {
         bytes[0] = POINT_TAG0;
         bytes[1] = POINT_TAG1;
-        memcpy(bytes + 2, &p->record, sizeof p->record);
+        memcpy(bytes + 2, &record, sizeof record);
     }
     return length;
 }
@@ -577,13 +587,11 @@ EXPORT QueErrT16 QueDeserializePoint(const void *point_data, uint32_t point_data
 
 EXPORT QueErrT16 QueSelectPointFromMap(void *parent, uint32_t orig, uint32_t *point)
 {
-    Point *p;
     QuePointType spot;
     (void)parent;
     REQUIRE_SESSION();
-    if (!(p = findPoint(orig)))
+    if (!getPoint(orig, &spot, 0))
         return queErrBadArg;
-    spot = p->record;
     show("the map opens at %.5f, %.5f and the user takes that spot", degrees(spot.posn.lat),
          degrees(spot.posn.lon));
     *point = addPoint(&spot);
@@ -592,12 +600,12 @@ EXPORT QueErrT16 QueSelectPointFromMap(void *parent, uint32_t orig, uint32_t *po
 
 static QueErrT16 showPoint(uint32_t point, const char *where)
 {
-    Point *p;
+    QuePointType record;
     REQUIRE_SESSION();
-    if (!(p = findPoint(point)))
+    if (!getPoint(point, &record, 0))
         return queErrBadArg;
-    show("%s point %s at %.5f, %.5f", where, (const char *)p->record.id, degrees(p->record.posn.lat),
-         degrees(p->record.posn.lon));
+    show("%s point %s at %.5f, %.5f", where, (const char *)record.id, degrees(record.posn.lat),
+         degrees(record.posn.lon));
     return queErrOK;
 }
 
@@ -636,19 +644,22 @@ EXPORT QueErrT16 QueRouteToVias(const uint32_t *points, uint32_t point_count, ui
 {
     uint32_t i;
     int from = 0, to = (int)point_count;
+    QuePointType *route;
     REQUIRE_SESSION();
     if (point_count == 0 || (sort_type != queRouteSortNone && sort_type != queRouteSortAll &&
                              sort_type != queRouteSortIgnoreDest && sort_type != queRouteSortIgnoreStart &&
                              sort_type != queRouteSortIgnoreStartAndDest))
         return queErrBadArg;
-    for (i = 0; i < point_count; i++)
-        if (!findPoint(points[i]))
+    route = malloc(point_count * sizeof *route);
+    for (i = 0; i < point_count; i++) {
+        if (!getPoint(points[i], &route[i], 0)) {
+            free(route);
             return queErrBadArg;
+        }
+    }
     free(held.route);
-    held.route = malloc(point_count * sizeof *held.route);
+    held.route = route;
     held.routeLength = (int)point_count;
-    for (i = 0; i < point_count; i++)
-        held.route[i] = findPoint(points[i])->record;
     if (sort_type != queRouteSortNone) {
         if ((sort_type & 4) && from < to)
             from++; /* the first via stays first */

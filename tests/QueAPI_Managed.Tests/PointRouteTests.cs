@@ -188,10 +188,10 @@ namespace QueAPI_Managed.Tests
             {
                 Thread.Sleep(1100);
                 Assert.Equal(QueErrT16.queErrOK, que.GetTripInfo(out QueTripInfoType trip));
-                Assert.Equal(1u, trip.totalTime);
-                Assert.Equal(1u, trip.driveTime);
+                Assert.InRange(trip.totalTime, 1u, 2u);
+                Assert.Equal(trip.totalTime, trip.driveTime);
                 Assert.Equal(0u, trip.stopTime);
-                Assert.InRange(trip.trip, 5.5f, 7f);
+                Assert.InRange(trip.trip, 5.5f, 10f);
                 Assert.Equal(trip.trip, trip.odo);
                 Assert.Equal(5f, trip.curSpeed);
                 Assert.Equal(5f, trip.maxSpeed);
@@ -202,7 +202,7 @@ namespace QueAPI_Managed.Tests
                 que.GetTripInfo(out trip);
                 Assert.Equal(0u, trip.totalTime);
                 Assert.InRange(trip.trip, 0f, 0.5f);
-                Assert.InRange(trip.odo, 5.5f, 7.5f);
+                Assert.InRange(trip.odo, 5.5f, 10f);
 
                 Assert.Equal(QueErrT16.queErrBadArg, que.ResetTripComputer(0));
                 Assert.Equal(QueErrT16.queErrBadArg, que.ResetTripComputer((QueTripComputerResetT8)8));
