@@ -496,14 +496,15 @@ static double distance(double lat1, double lon1, double lat2, double lon2)
     return 2 * EARTH_RADIUS * asin(sqrt(a));
 }
 
-static double pointDistance(const QuePositionDataType *a, const QuePositionDataType *b)
+/* Great-circle distance in metres from lat, lon (degrees) to a position. */
+static double distanceTo(double lat, double lon, const QuePositionDataType *p)
 {
-    return distance(degrees(a->lat), degrees(a->lon), degrees(b->lat), degrees(b->lon));
+    return distance(lat, lon, degrees(p->lat), degrees(p->lon));
 }
 
 static double distanceFromFix(const QuePositionDataType *p)
 {
-    return distance(world.fix.lat, world.fix.lon, degrees(p->lat), degrees(p->lon));
+    return distanceTo(world.fix.lat, world.fix.lon, p);
 }
 
 /* Copies the record of the session's point to *record, and, when close is set, closes the point.
@@ -627,11 +628,13 @@ static void nearestNeighbour(int from, int to, double lat, double lon)
     int i, j;
     for (i = from; i < to; i++) {
         int best = i;
+        double bestDistance = distanceTo(lat, lon, &held.route[i].posn);
         QuePointType swap;
-        for (j = i + 1; j < to; j++)
-            if (distance(lat, lon, degrees(held.route[j].posn.lat), degrees(held.route[j].posn.lon)) <
-                distance(lat, lon, degrees(held.route[best].posn.lat), degrees(held.route[best].posn.lon)))
-                best = j;
+        for (j = i + 1; j < to; j++) {
+            double d = distanceTo(lat, lon, &held.route[j].posn);
+            if (d < bestDistance)
+                best = j, bestDistance = d;
+        }
         swap = held.route[i];
         held.route[i] = held.route[best];
         held.route[best] = swap;
@@ -727,7 +730,8 @@ static void routeDistances(double *toTurn, double *toDest)
     int i;
     *toTurn = *toDest = distanceFromFix(&held.route[0].posn);
     for (i = 1; i < held.routeLength; i++)
-        *toDest += pointDistance(&held.route[i - 1].posn, &held.route[i].posn);
+        *toDest += distanceTo(degrees(held.route[i - 1].posn.lat), degrees(held.route[i - 1].posn.lon),
+                              &held.route[i].posn);
 }
 
 EXPORT QueErrT16 QueGetRouteInformation(QueRouteInfoType *info)
@@ -905,11 +909,12 @@ static int nearest(int count, double (*lat)(int), double (*lon)(int), int (*matc
                    const void *filter)
 {
     int i, best = -1;
-    for (i = 0; i < count; i++)
-        if (matches(i, filter) &&
-            (best < 0 || (hasFix() && distance(world.fix.lat, world.fix.lon, lat(i), lon(i)) <
-                                          distance(world.fix.lat, world.fix.lon, lat(best), lon(best)))))
-            best = i;
+    double bestDistance = 0;
+    for (i = 0; i < count; i++) {
+        double d = hasFix() ? distance(world.fix.lat, world.fix.lon, lat(i), lon(i)) : 0;
+        if (matches(i, filter) && (best < 0 || d < bestDistance))
+            best = i, bestDistance = d;
+    }
     return best;
 }
 
