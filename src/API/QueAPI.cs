@@ -642,16 +642,17 @@ namespace QueAPI_Managed.API
 
             char[] tmpLoc = new char[maxLength];
             int realLength = 0;
-            // Non-zero characters are copied to the same index and counted, and the first
-            // realLength characters are decoded. If the native side writes "Main St" followed by
-            // zeros, realLength is 7 and bytes 0..13 are decoded.
+            // Characters up to the first zero are copied and counted, and the first realLength
+            // characters are decoded. If the native side writes "Main St" and a zero, realLength
+            // is 7 and bytes 0..13 are decoded, whatever follows the zero.
             for (int i = 0; i < tmpLoc.Length; i++)
             {
-              if (pResult[i] != 0)
+              if (pResult[i] == 0)
               {
-                tmpLoc[i] = pResult[i];
-                realLength++;
+                break;
               }
+              tmpLoc[i] = pResult[i];
+              realLength++;
             }
             byte[] bytes = Encoding.Unicode.GetBytes(tmpLoc);
 
@@ -678,11 +679,12 @@ namespace QueAPI_Managed.API
 
         protected internal void QueCallback(QueNotificationT8 notification)
         {
-          // The null check covers the case where no handler is subscribed when a notification
-          // arrives.
-          if (mQueNotification != null)
+          // The event is read once into a local, so a handler removed on another thread between
+          // the null check and the call cannot leave it null when it is invoked.
+          QueClientNotification handler = mQueNotification;
+          if (handler != null)
           {
-            mQueNotification(notification);
+            handler(notification);
           }
         }
 

@@ -49,14 +49,14 @@ namespace QueAPI_Managed.Types
             byte* qring = &(type.id.FixedElementField);
             for (int i = 0; i < result.Length; i++)
             {
-                // Zero bytes are skipped and only non-zero bytes are counted. With text followed
-                // only by zero padding, for example "ABC" then 22 zeros, length is 3 and the
-                // string is "ABC".
-                if (qring[i] != '\0')
+                // The id ends at its first zero byte; whatever follows it is not part of the id.
+                // For example "ABC" then a zero and any other bytes gives length 3 and "ABC".
+                if (qring[i] == '\0')
                 {
-                    result[i] = qring[i];
-                    length++;
+                    break;
                 }
+                result[i] = qring[i];
+                length++;
             }
             // Bytes are decoded as ASCII, so any byte above 127 becomes '?'.
             retVal.id = Encoding.ASCII.GetString(result, 0, length);
