@@ -150,6 +150,7 @@ static uint32_t lastHandle; /* never reset, so no handle is handed out twice */
 static pthread_mutex_t pointsLock = PTHREAD_MUTEX_INITIALIZER;
 
 static double now(void);
+static void widen(uint16_t *to, size_t size, const char *from);
 
 static void dropSession(void)
 {
@@ -737,7 +738,6 @@ static void routeDistances(double *toTurn, double *toDest)
 EXPORT QueErrT16 QueGetRouteInformation(QueRouteInfoType *info)
 {
     double toTurn, toDest;
-    int i;
     const uint8_t *dest;
     REQUIRE_SESSION();
     memset(info, 0, sizeof *info);
@@ -755,8 +755,7 @@ EXPORT QueErrT16 QueGetRouteInformation(QueRouteInfoType *info)
     info->distanceToDest = (float)toDest;
     info->timeOfTurn = arrivalTime(toTurn);
     info->timeOfArrival = arrivalTime(toDest);
-    for (i = 0; i < 40 && dest[i]; i++)
-        info->destName[i] = dest[i];
+    widen(info->destName, sizeof info->destName / sizeof *info->destName, (const char *)dest);
     return queErrOK;
 }
 
@@ -804,14 +803,11 @@ static void tripUpdate(void)
 
 EXPORT QueErrT16 QueGetTripInfo(QueTripInfoType *tripInfo)
 {
-    const char *heading;
-    int i;
     REQUIRE_SESSION();
     tripUpdate();
     memset(tripInfo, 0, sizeof *tripInfo);
-    heading = hasFix() ? compassPoint() : "";
-    for (i = 0; heading[i]; i++)
-        tripInfo->heading[i] = (uint16_t)heading[i];
+    widen(tripInfo->heading, sizeof tripInfo->heading / sizeof *tripInfo->heading,
+          hasFix() ? compassPoint() : "");
     tripInfo->curSpeed = (float)fixSpeed();
     tripInfo->odo = (float)held.odo;
     tripInfo->trip = (float)held.trip;
