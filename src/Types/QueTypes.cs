@@ -46,16 +46,16 @@ namespace QueAPI_Managed.Types
             int length = 0;
             // Taking the address of FixedElementField is valid here only because type is a
             // by-value parameter on the stack, so it cannot move during the loop.
-            byte* qring = &(type.id.FixedElementField);
+            byte* pId = &(type.id.FixedElementField);
             for (int i = 0; i < result.Length; i++)
             {
                 // The id ends at its first zero byte; whatever follows it is not part of the id.
                 // For example "ABC" then a zero and any other bytes gives length 3 and "ABC".
-                if (qring[i] == '\0')
+                if (pId[i] == '\0')
                 {
                     break;
                 }
-                result[i] = qring[i];
+                result[i] = pId[i];
                 length++;
             }
             // Bytes are decoded as ASCII, so any byte above 127 becomes '?'.
