@@ -350,11 +350,11 @@ namespace QueAPI_Managed.API
             // Up to 25 ASCII bytes are copied, then index 24 is forced to zero, so at most 24
             // characters survive. For a 30-character ID, bytes 0..23 are kept. Characters outside
             // ASCII arrive as '?'.
-            for (i = 0; i < 25 && i < id_bytes.Length; i++)
+            for (i = 0; i < (int)Constants.quePointIdLen && i < id_bytes.Length; i++)
             {
                 (&raw_point_data.id.FixedElementField)[i] = id_bytes[i];
             }
-            (&raw_point_data.id.FixedElementField)[24] = 0;
+            (&raw_point_data.id.FixedElementField)[(int)Constants.quePointIdLen - 1] = 0;
             raw_point_data.smbl = point_data.Symbol;
             raw_point_data.posn = point_data.Posn;
             uint new_point = 0;
@@ -631,7 +631,7 @@ namespace QueAPI_Managed.API
  
           // Fixed 200-character UTF-16 buffer, passed to native code by its pointer together with
           // this length.
-          const uint maxLength = 200;
+          const uint maxLength = (uint)iConstants.LOCATION_BUFSIZE;
 
           char[] loc = new char[maxLength];
 

@@ -39,10 +39,10 @@ namespace QueAPI_Managed.Types
         public QuePositionDataType posn;
         
         /// <summary>
-        /// Size=25 reserves 25 bytes inline for the id; FixedElementField names only the first
-        /// byte.
+        /// Size reserves quePointIdLen (25) bytes inline for the id; FixedElementField names only
+        /// the first byte.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, Size=25)]
+        [StructLayout(LayoutKind.Sequential, Size=(int)Constants.quePointIdLen)]
         public struct IdBuffer
         {
             public byte FixedElementField;

@@ -42,7 +42,7 @@ namespace QueAPI_Managed.Types
             retVal.posn = type.posn;
 
             // The size matches the fixed id buffer, so the loop never reads past it.
-            byte[] result = new byte[25];
+            byte[] result = new byte[(int)Constants.quePointIdLen];
             int length = 0;
             // Taking the address of FixedElementField is valid here only because type is a
             // by-value parameter on the stack, so it cannot move during the loop.
