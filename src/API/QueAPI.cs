@@ -64,7 +64,7 @@ namespace QueAPI_Managed.API
           if( QueErrT16.queErrFail == result )
           {
             throw new System.ApplicationException( string.Format( "QueLaunchApp failed.  Error Code: {0}",
-                        ((QueErrT16)result).ToString() ) );
+                        result.ToString() ) );
           }
         
           // Give the app time to start
@@ -76,7 +76,7 @@ namespace QueAPI_Managed.API
           if( ( QueErrT16.queErrOK != result )  )
           {
             throw new System.ApplicationException( string.Format( "Failed to open Que API. Error Code: {0}",
-                        ((QueErrT16)result).ToString() ) );
+                        result.ToString() ) );
           }
         
           ushort version = ExportWrapper.QueGetAPIVersion();
@@ -188,7 +188,7 @@ namespace QueAPI_Managed.API
           // is skipped.
           rcvr_tow = 0;
           rcvr_wn = 0;
-          byte maxSats = QueAPI_Managed.Wrapper.ExportWrapper.GPSGetMaxSatellites();
+          byte maxSats = ExportWrapper.GPSGetMaxSatellites();
           if (maxSats > 0)
           {
             Array satArray = Array.CreateInstance(typeof(GPSSatelliteInstRecordDataType), maxSats);
@@ -580,9 +580,8 @@ namespace QueAPI_Managed.API
             point = null;
 
             uint newPoint = 0;
-            uint origPoint = orig.RawPoint;
 
-            result = ExportWrapper.QueSelectPointFromMap(parent, origPoint, out newPoint);
+            result = ExportWrapper.QueSelectPointFromMap(parent, orig.RawPoint, out newPoint);
 
             if (QueErrT16.queErrOK == result && 0 != newPoint)
             {
@@ -698,7 +697,7 @@ namespace QueAPI_Managed.API
           {
             // Unregisters the same delegate instance that QueAPIOpen received. This runs even if
             // Init never succeeded, and the close result is not acted on.
-            QueErrT16 closeResult = ExportWrapper.QueAPIClose(mCallback);
+            ExportWrapper.QueAPIClose(mCallback);
 
             // Chooses between the delayed and the immediate background close of the app.
             if (mDelayClose)
